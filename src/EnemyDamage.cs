@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Enemy damage script.
+/// </summary>
+public class EnemyDamage : MonoBehaviour
+{
+    public float enemyHealth;
+
+    public GameObject mainCanvas;
+
+    public Slider healthSlider;
+
+    public GameObject blast;
+
+    public bool useBlastOnDeath;
+
+    public void ReduceEnemyHealth(float damage)
+    {
+        enemyHealth -= damage;
+
+        healthSlider.value = enemyHealth;
+
+        // Health is clamped to 0 so the slider does not read below zero.
+        if (enemyHealth <= 0)
+        {
+            enemyHealth = 0;
+
+            mainCanvas.SetActive(false);
+
+            if (useBlastOnDeath)
+            {
+                var i = Instantiate(blast, transform.position, transform.rotation);
+
+                Destroy(i, 2f);
+            }
+
+            GetComponent<bl_MiniMapItem>().HideItem();
+
+            // The 0.5 s delay lets the blast spawn before the enemy is removed.
+            Destroy(gameObject,0.5f);
+        }
+    }
+}
