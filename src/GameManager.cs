@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandardAssets.Vehicles.Aeroplane;
-using UnityStandardAssets.Vehicles.Car;
 using UnityStandardAssets.Characters.ThirdPerson;
 using UnityStandardAssets.Cameras;
 using UnityStandardAssets.Utility;
