@@ -177,13 +177,16 @@ namespace UnityEngine
                     }
                     else
                     {
-                        var point = new[] { new ContactPoint { point = b.Closest(a.worldCenter) } };
-                        Tell(a.gameObject, "OnCollisionEnter", new Collision { collider = b, contacts = point });
-                        Tell(b.gameObject, "OnCollisionEnter", new Collision { collider = a, contacts = point });
+                        Tell(a.gameObject, "OnCollisionEnter", Contact(b, a));
+                        Tell(b.gameObject, "OnCollisionEnter", Contact(a, b));
                     }
                 }
             touching = now;
         }
+
+        // The contact point is taken on the other collider, nearest to this one's center.
+        static Collision Contact(Collider other, Collider self) =>
+            new Collision { collider = other, contacts = new[] { new ContactPoint { point = other.Closest(self.worldCenter) } } };
 
         static void Tell(GameObject go, string message, object arg)
         {
