@@ -105,21 +105,13 @@ public static class Scenes
         Obj("Point3", manager.enemyWayPoints, 110, 0, 0);
         manager.levels = Obj("Levels");
 
-        GameObject bullet = Obj("Bullet");
-        bullet.AddComponent<Rigidbody>();
-        bullet.AddComponent<SphereCollider>().radius = 0.3f;
-        EnemyBulletMover bulletMover = bullet.AddComponent<EnemyBulletMover>();
-        bulletMover.Lifetime = 3;
-        bulletMover.damage = 2;
-        GameObject missile = Obj("Missile");
-        missile.AddComponent<Rigidbody>();
-        missile.AddComponent<SphereCollider>().radius = 0.3f;
-        EnemyMissileMover missileMover = missile.AddComponent<EnemyMissileMover>();
-        missileMover.Lifetime = 4;
-        missileMover.damage = 10;
-        missileMover.collisionEffect = Engine.Prefab(Obj("MissileImpact"));
-        Engine.Prefab(bullet);
-        Engine.Prefab(missile);
+        EnemyBulletMover bullet = Projectile<EnemyBulletMover>("Bullet");
+        bullet.Lifetime = 3;
+        bullet.damage = 2;
+        EnemyMissileMover missile = Projectile<EnemyMissileMover>("Missile");
+        missile.Lifetime = 4;
+        missile.damage = 10;
+        missile.collisionEffect = Engine.Prefab(Obj("MissileImpact"));
 
         // Level 1: robot, car, ship, plane, then the robot again; each objective ends with an enemy
         // robot's death, the first with a transformation after its child step.
@@ -150,7 +142,7 @@ public static class Scenes
         Obj("TransformStep", one.objectives[0], active: false);
 
         turret = Obj("Turret", one.transform, 0, 0, 30).AddComponent<EnemyFireGrounded>();
-        turret.bullet = bullet;
+        turret.bullet = bullet.gameObject;
         turret.bulletSpawnLocation = Obj("Muzzle", turret.transform, 0, 1, 2).transform;
         turret.fireRate = turret.fireRateSound = 0.5f;
         turret.gunSound = new AudioClip { name = "turret gun" };
@@ -171,16 +163,25 @@ public static class Scenes
         target.useBlastOnDeath = true;
         target.gameObject.AddComponent<bl_MiniMapItem>();
 
-        helis[0] = Heli(one.transform, missile, new Vector3(-40, 20, 20), new Vector3(-40, 20, 0), new Vector3(-40, 20, -20));
+        helis[0] = Heli(one.transform, missile.gameObject, new Vector3(-40, 20, 20), new Vector3(-40, 20, 0), new Vector3(-40, 20, -20));
         for (int i = 0; i < 5; i++)
-            robots[i] = EnemyRobot(one.transform, bullet, i == 0 ? new Vector3(60, 0, 0) : new Vector3(-100, 0, 50 * i));
+            robots[i] = EnemyRobot(one.transform, bullet.gameObject, i == 0 ? new Vector3(60, 0, 0) : new Vector3(-100, 0, 50 * i));
 
         // Level 2: the car alone against a helicopter whose route runs through it.
         LevelStats two = Level("Level2", 60, false);
         cars[1] = Car(two.transform);
         two.objVehicles = new[] { cars[1].transform };
         two.objectives = Objectives(two, 1);
-        helis[1] = Heli(two.transform, missile, new Vector3(0, 2, 40), new Vector3(0, 2, -60));
+        helis[1] = Heli(two.transform, missile.gameObject, new Vector3(0, 2, 40), new Vector3(0, 2, -60));
+    }
+
+    static T Projectile<T>(string name) where T : Component, new()
+    {
+        GameObject projectile = Obj(name);
+        projectile.AddComponent<Rigidbody>();
+        projectile.AddComponent<SphereCollider>().radius = 0.3f;
+        Engine.Prefab(projectile);
+        return projectile.AddComponent<T>();
     }
 
     static Transform Joystick(string name, bool shown)

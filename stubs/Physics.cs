@@ -12,21 +12,19 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public bool isKinematic;
-        public float mass = 1;
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (!isKinematic)
-                velocity += (mode == ForceMode.Impulse ? force : force * Time.deltaTime) / mass;
+                velocity += mode == ForceMode.Impulse ? force : force * Time.deltaTime;
         }
     }
 
     public abstract class Collider : Behaviour
     {
         public bool isTrigger;
-        public Vector3 center;
 
-        internal Vector3 worldCenter => transform.position + transform.rotation * center;
+        internal Vector3 worldCenter => transform.position;
         internal virtual float sphereRadius => -1;
         internal abstract Vector3 extents { get; }
 
