@@ -137,6 +137,19 @@ public class GameplayTests : SceneTest
     }
 
     [Fact]
+    public void AfterAPlaneTheNextPlayerStaysHiddenUnlessItsControlsShowIt()
+    {
+        Level(1);
+        Calm();
+        G.objVehicle[2] = Object.Instantiate(Scenes.plane, Vector3.zero, Quaternion.identity).transform;
+        G.StopTransformation();
+        KillRobot(1);
+        KillRobot(2);
+        Assert.True(G.controllers[3].activeSelf);
+        Assert.False(Scenes.plane.activeSelf);
+    }
+
+    [Fact]
     public void TransformationPlaysAtThePlayersPoseAndTheCarTakesItOver()
     {
         Level(1);
