@@ -10,6 +10,17 @@ public class EnemyTests : SceneTest
 
     static int Missiles() => Object.FindObjectsOfType<EnemyMissileMover>().Length;
 
+    /// <summary>Health canvas and mini-map marker off, one blast, and the enemy removed after the given time.</summary>
+    static void DiesIntoABlast(MonoBehaviour enemy, GameObject canvas, float removedAfter)
+    {
+        Assert.False(canvas.activeSelf || enemy.GetComponent<bl_MiniMapItem>().markerShown);
+        Assert.Single(Clones("Blast"));
+        Engine.Run(removedAfter - 0.1f);
+        Assert.True(enemy);
+        Engine.Run(0.2f);
+        Assert.False(enemy);
+    }
+
     [Fact]
     public void TurretAimsAndFiresAtThePlayerInRangeAndDies()
     {
@@ -27,12 +38,9 @@ public class EnemyTests : SceneTest
         Assert.Equal(40, turret.healthSlider.value);
         turret.ReduceEnemyHealth(60);
         Assert.True(anim.GetBool("EnemyDead"));
-        Assert.False(turret.mainCanvas.activeSelf || turret.GetComponent<CapsuleCollider>().enabled);
-        Assert.False(turret.GetComponent<bl_MiniMapItem>().markerShown);
+        Assert.False(turret.GetComponent<CapsuleCollider>().enabled);
         Assert.Null(turret.transform.parent);
-        Assert.Single(Clones("Blast"));
-        Engine.Run(3.1f);
-        Assert.False(turret);
+        DiesIntoABlast(turret, turret.mainCanvas, 3);
     }
 
     [Fact]
@@ -110,12 +118,7 @@ public class EnemyTests : SceneTest
         Assert.Equal(20, target.healthSlider.value);
         target.ReduceEnemyHealth(25);
         Assert.Equal(0, target.enemyHealth);
-        Assert.False(target.mainCanvas.activeSelf || target.GetComponent<bl_MiniMapItem>().markerShown);
-        Engine.Run(0.4f);
-        Assert.True(target);
-        Assert.Single(Clones("Blast"));
-        Engine.Run(0.2f);
-        Assert.False(target);
+        DiesIntoABlast(target, target.mainCanvas, 0.5f);
     }
 
     [Fact]
@@ -130,10 +133,7 @@ public class EnemyTests : SceneTest
         Engine.Run(2);
         Assert.Equal(90, Health);
         heli.ReduceEnemyHeliHealth(50);
-        Assert.False(heli.mainCanvas.activeSelf || heli.GetComponent<bl_MiniMapItem>().markerShown);
-        Assert.Single(Clones("Blast"));
-        Engine.Run(0.6f);
-        Assert.False(heli);
+        DiesIntoABlast(heli, heli.mainCanvas, 0.5f);
     }
 
     [Fact]
