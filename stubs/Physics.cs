@@ -33,8 +33,8 @@ namespace UnityEngine
             get
             {
                 for (Transform t = transform; t != null; t = t.parent)
-                    if (t.GetComponent<Rigidbody>())
-                        return t.GetComponent<Rigidbody>();
+                    if (t.GetComponent<Rigidbody>() is Rigidbody rb && rb)
+                        return rb;
                 return null;
             }
         }
@@ -157,12 +157,13 @@ namespace UnityEngine
             foreach (AI.NavMeshAgent agent in Object.FindObjectsOfType<AI.NavMeshAgent>())
                 agent.Move();
             List<Collider> all = Colliders();
+            List<Rigidbody> bodies = all.ConvertAll(c => c.body);
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    Rigidbody ra = a.body, rb = b.body;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     if ((!ra && !rb) || (ra && ra == rb) || !Overlap(a, b))
                         continue;
                     now.Add((a, b));
