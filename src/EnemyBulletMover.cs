@@ -27,7 +27,7 @@ public class EnemyBulletMover : MonoBehaviour
     /// </summary>
     void OnCollisionEnter(Collision other)
     {
-        if (other.gameObject.CompareTag("CharPlayer"))
+        if (other.gameObject.CompareTag("Player") || other.gameObject.CompareTag("CharPlayer"))
         {
             GameManager.instance.ReducePlayerHealth(damage);
         }

@@ -16,15 +16,20 @@ public class EnemyDamage : MonoBehaviour
 
     public bool useBlastOnDeath;
 
+    bool dead;
+
     public void ReduceEnemyHealth(float damage)
     {
         enemyHealth -= damage;
 
         healthSlider.value = enemyHealth;
 
-        // Health is clamped to 0 so the slider does not read below zero.
-        if (enemyHealth <= 0)
+        // Health is clamped to 0 so the slider does not read below zero; the dead flag makes the
+        // death sequence run once.
+        if (enemyHealth <= 0 && !dead)
         {
+            dead = true;
+
             enemyHealth = 0;
 
             mainCanvas.SetActive(false);

@@ -80,7 +80,7 @@ public class EnemyHeliShooter : MonoBehaviour
             isInRange = false;
         }
 
-        if (isInRange)
+        if (isInRange && !dead)
         {
             FireMissile();
         }
@@ -120,8 +120,9 @@ public class EnemyHeliShooter : MonoBehaviour
 
         healthSlider.value = heliHealth;
 
-        // Health is clamped to 0 on death, and the marker is hidden before removal.
-        if (heliHealth <= 0)
+        // Health is clamped to 0 on death, and the marker is hidden before removal; the dead flag
+        // makes this run once.
+        if (heliHealth <= 0 && !dead)
         {
             dead = true;
 

@@ -195,13 +195,17 @@ public class EnemyRobotShooter : MonoBehaviour
 
             random = Random.Range(0, wayPoint.wP.Length);
 
-            // The reroll ends only on a different index, so patrol needs at least two waypoints.
-            while (random == randomTemp)
+            // With two or more waypoints the reroll ends only on a different index; a single
+            // waypoint is kept.
+            while (random == randomTemp && wayPoint.wP.Length > 1)
             {
                 random = Random.Range(0, wayPoint.wP.Length);
             }
 
-            agent.SetDestination(wayPoint.wP[random].position);
+            if (agent.isOnNavMesh)
+            {
+                agent.SetDestination(wayPoint.wP[random].position);
+            }
         }
         else
         {

@@ -383,6 +383,7 @@ public class GameManager : MonoBehaviour {
         else if (activePlayer.GetComponent<AeroplaneController>() != null)
         {
             controllers[3].SetActive(true);
+            activePlayer.SetActive(true);
             planeJoystick.GetComponent<Image>().enabled = true;
             planeJoystick.GetChild(0).GetComponent<Image>().enabled = true;
             

@@ -198,6 +198,9 @@ public class EnemyTests : SceneTest
         float before = Vector3.Distance(enemy.transform.position, point);
         Engine.Run(3);
         Assert.True(anim.GetBool("StartWalk") && Vector3.Distance(enemy.transform.position, point) < before);
+        enemy.wayPoint.wP = new[] { enemy.wayPoint.wP[0] };
+        enemy.transform.position = point;
+        Assert.True(System.Threading.Tasks.Task.Run(() => Engine.Run(1)).Wait(5000), "a single waypoint hangs the patrol");
         Player.position = enemy.transform.position - new Vector3(18, 0, 0);
         Engine.Step();
         Assert.True(enemy.isTarget && !enemy.GetComponent<SphereCollider>().enabled);

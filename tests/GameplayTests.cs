@@ -137,7 +137,7 @@ public class GameplayTests : SceneTest
     }
 
     [Fact]
-    public void AfterAPlaneTheNextPlayerStaysHiddenUnlessItsControlsShowIt()
+    public void AfterAPlaneTheNextPlayerIsShownAgainByItsControls()
     {
         Level(1);
         Calm();
@@ -145,8 +145,7 @@ public class GameplayTests : SceneTest
         G.StopTransformation();
         KillRobot(1);
         KillRobot(2);
-        Assert.True(G.controllers[3].activeSelf);
-        Assert.False(Scenes.plane.activeSelf);
+        Assert.True(G.controllers[3].activeSelf && Scenes.plane.activeSelf);
     }
 
     [Fact]
