@@ -77,7 +77,7 @@ public class EnemyFireGrounded : MonoBehaviour
         }
 
         // Turns the health bar canvas toward the player.
-        mainCanvas.transform.transform.LookAt(target);
+        mainCanvas.transform.LookAt(target);
 
         playerPos = target.position - transform.position;
 

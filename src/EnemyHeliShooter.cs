@@ -57,7 +57,7 @@ public class EnemyHeliShooter : MonoBehaviour
         // Only the first child turns toward the player, which aims the weapon pivot.
         transform.GetChild(0).LookAt(target);
 
-        mainCanvas.transform.transform.LookAt(target);
+        mainCanvas.transform.LookAt(target);
 
         playerPos = target.position - transform.position;
 

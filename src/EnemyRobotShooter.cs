@@ -112,7 +112,7 @@ public class EnemyRobotShooter : MonoBehaviour
             transform.LookAt(new Vector3(playerTarget.position.x, transform.position.y, playerTarget.position.z));
 
             if (agent.stoppingDistance != 20)
-                spine.LookAt(new Vector3(playerTarget.position.x, playerTarget.position.y, playerTarget.position.z));
+                spine.LookAt(playerTarget.position);
         }
 
         if (eRM.animator.GetBool("Shoot"))

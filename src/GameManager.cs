@@ -140,7 +140,7 @@ public class GameManager : MonoBehaviour {
     {
         objVehicle = levelStats.objVehicles;
         activePlayer = objVehicle[objCount].gameObject;
-        activePlayer.gameObject.SetActive(true);
+        activePlayer.SetActive(true);
 
         // Expects the level's first child to have its own child, the truck; a level without that
         // layout throws even when loadVehicle is false.
@@ -189,7 +189,7 @@ public class GameManager : MonoBehaviour {
             // The plane's controller and the follow camera are pointed at the current player each
             // time, since the plane can become active after start.
             activePlayer.GetComponent<AeroplaneController>().m_Rigidbody = activePlayer.GetComponent<Rigidbody>();
-            plane_cam.GetComponent<AutoCam>().m_Target = activePlayer.transform.GetChild(0).transform;
+            plane_cam.GetComponent<AutoCam>().m_Target = activePlayer.transform.GetChild(0);
             plane_cam.SetActive(true);
             rcc_cam.SetActive(false);
             ship_cam.SetActive(false);
@@ -517,7 +517,7 @@ public class GameManager : MonoBehaviour {
                 break;
         }
 
-        activePlayer.gameObject.SetActive(false);
+        activePlayer.SetActive(false);
     }
 
     /// <summary>
